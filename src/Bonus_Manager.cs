@@ -129,6 +129,9 @@ public class Bonus_Manager : MonoBehaviour {
 	}
 
 	public void Check_GenerationPlasm() {
+		if ( readyPlasm && !Tutor.instance.IsTutor() )  {
+			Generate_Plasm();
+		}
 	}
 
 	/// <summary>
@@ -180,6 +183,7 @@ public class Bonus_Manager : MonoBehaviour {
 		GameObject go = Instantiate (plasm_prefab) as GameObject;
 		go.transform.parent = transform;
 		go.name = "Bubble_Plasm";
+		current_col = go.GetComponent<Collider2D>();
 		readyPlasm = false;
 		Invoke("UsePlasm", 1.5f);
 	}

@@ -139,6 +139,7 @@ public class Game_Manager : MonoBehaviour
 
         scoreBest = PlayerPrefs.GetInt("best_score");
         plasma = PlayerPrefs.GetInt("plasma");
+        scoreMultiplier = PlayerPrefs.GetInt("score_increment_by");
         scoreNextCount = 0;
         speedDelta = 0.015f;
         timerSpeed = 0;
@@ -673,6 +674,7 @@ public class Game_Manager : MonoBehaviour
             // Next wave
             Bonus_Manager.instance.Check_GenerationBonus();
             Bonus_Manager.instance.Check_GenerationObstacle();
+            Bonus_Manager.instance.Check_GenerationPlasm();
             mover.ForceDown();
             Tutor.instance.Hide_Tutor();
             // The next wave comes after 0.9 s, while input stays blocked for 0.8 s from now,

@@ -137,6 +137,12 @@ public class Menu : MonoBehaviour
                         // REPLAY 
                         case "replay": Replay(); break;
 
+                        // CONTINUE 
+                        case "continue": Continue(); break;
+
+                        // LEVELS 
+                        case "level_1": case "level_2": case "level_3": case "level_4": case "level_5": case "level_6": case "level_7": case "level_8": Level_Manager.instance.Choose_Level(col_0.name); break;
+
                         // LEADERBOARD
                         case "leader": Monetization_System.instance.Show_LeaderBoard(); break;
 

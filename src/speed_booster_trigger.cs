@@ -62,9 +62,7 @@ public class speed_booster_trigger : MonoBehaviour {
         yield return new WaitForSeconds(0.3f);
         sprites[2].enabled = true;
 
-        // The delay is passed as an int; it is boxed and the float parameter does not match, so
-        // this string call can fail at runtime.
-        StartCoroutine("Hiding", 14);
+        StartCoroutine("Hiding", 14f);
     }
         
     IEnumerator Hiding (float time) {		        

@@ -22,7 +22,7 @@ public class teleport_zone : MonoBehaviour {
 		p_sys_1.Play();
 		p_sys_2.Play();
 		Set_Mover_Action();
-		StartCoroutine("Hiding", 14);
+		StartCoroutine("Hiding", 14f);
 
         // Zones are removed at once for meteor choices 3, 4 and 5; Set_Mover_Action has already
         // run by then.
