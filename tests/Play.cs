@@ -34,6 +34,18 @@ public static class Play
         Player.Wait(6);
     }
 
+    /// <summary>Keeps matching rows for the given game time, calling back every half second.</summary>
+    public static void Rows(float seconds, System.Action each = null)
+    {
+        float end = Time.time + seconds;
+        while (Time.time < end)
+        {
+            if (Game_Manager.game_ready && Game_Manager.mover != null) Solve();
+            Player.Wait(0.5f);
+            each?.Invoke();
+        }
+    }
+
     public static Matcher Catcher(int column) { return Game_Manager.instance.swapers[column].transTargetMatcher.GetComponent<Matcher>(); }
 
     /// <summary>Drags catchers until every visible element of the row stands over its own.</summary>
