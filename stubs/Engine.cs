@@ -21,7 +21,7 @@ namespace UnityEngine
         static Dictionary<(Type, string), MethodInfo> methods = new Dictionary<(Type, string), MethodInfo>();
         internal static bool loaded;
         internal static int next_id;
-        public static int frame_count;
+        static int frame_count;
         public static List<string> errors = new List<string>();
 
         /// <summary>Empties the scene and the engine's state; PlayerPrefs are read from the file, if one is named.</summary>
@@ -297,7 +297,7 @@ namespace UnityEngine
             for (var type = from.GetType(); type != typeof(Component); type = type.BaseType)
                 foreach (var f in type.GetFields(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly))
                 {
-                    if (!(f.IsPublic || f.IsDefined(typeof(SerializeField))) || f.IsNotSerialized || f.IsInitOnly) continue;
+                    if (!f.IsPublic || f.IsNotSerialized || f.IsInitOnly) continue;
                     object v = f.GetValue(from);
                     if (v is Array a && !(v is string))
                     {
@@ -355,7 +355,7 @@ namespace UnityEngine
 
     public class Object
     {
-        [SerializeField] string object_name = "";
+        string object_name = "";
         internal bool destroyed;
         internal int id;
 
@@ -410,8 +410,6 @@ namespace UnityEngine
             foreach (var t in types)
                 if (!typeof(Transform).IsAssignableFrom(t)) AddComponent(t);
         }
-
-        public GameObject() : this("New Game Object") { }
 
         public Transform transform
         {
@@ -494,7 +492,6 @@ namespace UnityEngine
 
         public Transform transform { get { return gameObject.transform; } }
         public override string name { get { return gameObject.name; } set { gameObject.name = value; } }
-        public string tag { get { return gameObject.tag; } set { gameObject.tag = value; } }
         public bool CompareTag(string t) { return gameObject.CompareTag(t); }
         public T GetComponent<T>() { return gameObject.GetComponent<T>(); }
         public T GetComponentInChildren<T>() { return gameObject.GetComponentInChildren<T>(); }

@@ -57,8 +57,6 @@ namespace UnityEngine
         public string playing;
         Dictionary<string, AnimationState> states = new Dictionary<string, AnimationState>();
 
-        public bool isPlaying { get { return playing != null; } }
-
         public AnimationState this[string name]
         {
             get

@@ -248,7 +248,6 @@ public class Job_Tests
         Player.Wait(1);
         Play.Level_1();
         Game_Over();
-        Play.Tap("disable_ads");
         Assert.True(menu.goNoAdsPopUP.activeSelf);
         Play.Tap("close_ads");
         Assert.False(menu.goNoAdsPopUP.activeSelf);
