@@ -143,9 +143,7 @@ public class Job_Tests
         Assert.True(Game_Manager.game_ready);
         Assert.Equal("4", gm.score_text.text);
         Assert.Equal(speed, Game_Manager.speed, 2);
-        float y = Game_Manager.mover.elem_s[0].transform.position.y;
-        Player.Wait(1);
-        Assert.True(Game_Manager.mover.elem_s[0].transform.position.y < y);
+        Play.Row_Falls();
     }
 
     [Fact]
@@ -166,9 +164,7 @@ public class Job_Tests
         Assert.True(menu.menu[0].activeSelf);
         Assert.False(Pause.instance.panel.activeSelf);
         Play.Level_1();
-        float y = Game_Manager.mover.elem_s[0].transform.position.y;
-        Player.Wait(1);
-        Assert.True(Game_Manager.mover.elem_s[0].transform.position.y < y);
+        Play.Row_Falls();
     }
 
     [Fact]
@@ -186,8 +182,7 @@ public class Job_Tests
         Assert.Same(catcher, Play.Catcher(0));
         Play.Tap("resume");
         Assert.False(Pause.instance.panel.activeSelf);
-        Player.Wait(1);
-        Assert.True(Game_Manager.mover.elem_s[0].transform.position.y < y);
+        Play.Row_Falls();
     }
 
     [Fact]

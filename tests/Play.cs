@@ -46,6 +46,13 @@ public static class Play
         }
     }
 
+    public static void Row_Falls()
+    {
+        float y = Game_Manager.mover.elem_s[0].transform.position.y;
+        Player.Wait(1);
+        Assert.True(Game_Manager.mover.elem_s[0].transform.position.y < y);
+    }
+
     public static Matcher Catcher(int column) { return Game_Manager.instance.swapers[column].transTargetMatcher.GetComponent<Matcher>(); }
 
     /// <summary>Drags catchers until every visible element of the row stands over its own.</summary>

@@ -336,6 +336,17 @@ public class Rule_Tests
         Assert.Empty(Engine.errors);
     }
 
+    // Replays to the next game over and checks whether the ads and the pop-up came.
+    static void Replay_Ads(bool on)
+    {
+        Ads.calls.Clear();
+        Play.Tap("replay");
+        Game_Over();
+        Assert.Equal(on, Ads.calls.Contains("interstitial shown"));
+        Assert.Equal(on, Ads.calls.Contains("banner shown"));
+        Assert.Equal(on, Menu.instance.goNoAdsPopUP.activeSelf);
+    }
+
     [Fact]
     public void Ads_stay_on_while_billing_answers_unpaid_and_go_off_once_paid()
     {
@@ -348,22 +359,12 @@ public class Rule_Tests
         Assert.Equal(1, PlayerPrefs.GetInt("ads"));
         Assert.True(popup.activeSelf);
         Play.Tap("close_ads");
-        Ads.calls.Clear();
-        Play.Tap("replay");
-        Game_Over();
-        Assert.Contains("interstitial shown", Ads.calls);
-        Assert.Contains("banner shown", Ads.calls);
-        Assert.True(popup.activeSelf);
+        Replay_Ads(true);
         Billing.paid = true;
         Play.Tap("disable_ads");
         Assert.Equal(0, PlayerPrefs.GetInt("ads"));
         Assert.False(popup.activeSelf);
-        Ads.calls.Clear();
-        Play.Tap("replay");
-        Game_Over();
-        Assert.DoesNotContain("interstitial shown", Ads.calls);
-        Assert.DoesNotContain("banner shown", Ads.calls);
-        Assert.False(popup.activeSelf);
+        Replay_Ads(false);
         Assert.Empty(Engine.errors);
 
         Play.Start(14);
