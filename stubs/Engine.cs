@@ -39,8 +39,8 @@ namespace UnityEngine
         public static void Load()
         {
             loaded = true;
-            foreach (var o in objects.ToList())
-                if (o.transform.parent == null) Wake(o);
+            foreach (var mb in Scripts())
+                if (Alive(mb)) Awaken(mb);
         }
 
         public static void Run(float seconds, float frame = 1f / 60f)
@@ -129,15 +129,17 @@ namespace UnityEngine
             catch (Exception e) { Log_Error(e); return null; }
         }
 
+        static void Awaken(MonoBehaviour mb)
+        {
+            if (!mb.awoken) { mb.awoken = true; Send(mb, "Awake"); }
+            Send(mb, "OnEnable");
+        }
+
         // Awake (once) and OnEnable for the scripts of an object and its children that are now active.
         internal static void Wake(GameObject go)
         {
             if (!loaded || !go.activeInHierarchy) return;
-            foreach (var mb in go.components.OfType<MonoBehaviour>().ToList())
-            {
-                if (!mb.awoken) { mb.awoken = true; Send(mb, "Awake"); }
-                Send(mb, "OnEnable");
-            }
+            foreach (var mb in go.components.OfType<MonoBehaviour>().ToList()) Awaken(mb);
             foreach (Transform child in go.transform) Wake(child.gameObject);
         }
 
@@ -154,12 +156,7 @@ namespace UnityEngine
             c.id = ++next_id;
             go.components.Add(c);
             components.Add(c);
-            if (loaded && go.activeInHierarchy && c is MonoBehaviour mb)
-            {
-                mb.awoken = true;
-                Send(mb, "Awake");
-                Send(mb, "OnEnable");
-            }
+            if (loaded && go.activeInHierarchy && c is MonoBehaviour mb) Awaken(mb);
         }
 
         // ---------------------------------------------------------------- coroutines and Invoke
@@ -292,14 +289,14 @@ namespace UnityEngine
             return go;
         }
 
+        // The public fields, as the engine serializes them: arrays copied, references into the copied tree pointed at the copies.
         static void Copy_Fields(Object from, Object to, Dictionary<Object, Object> map)
         {
             for (var type = from.GetType(); type != typeof(Component); type = type.BaseType)
-                foreach (var f in type.GetFields(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly))
+                foreach (var f in type.GetFields(BindingFlags.Instance | BindingFlags.Public | BindingFlags.DeclaredOnly))
                 {
-                    if (!f.IsPublic || f.IsNotSerialized || f.IsInitOnly) continue;
                     object v = f.GetValue(from);
-                    if (v is Array a && !(v is string))
+                    if (v is Array a)
                     {
                         var na = (Array)a.Clone();
                         for (int i = 0; i < na.Length; i++)
