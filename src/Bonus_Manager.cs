@@ -96,8 +96,8 @@ public class Bonus_Manager : MonoBehaviour {
 	}
 
 	/// <summary>
-	/// Destroys every spawned child (sprint, teleport, plasm) and resets timers and ready flags;
-	/// pass false to keep the current bonus item alive.
+	/// Destroys every spawned child (sprint, teleport, plasm), drops a bonus or plasm still to come and
+	/// resets timers and ready flags; pass false to keep the current bonus item alive.
 	/// </summary>
 	public void Clear(bool remove_item = true) 
 	{
@@ -108,7 +108,10 @@ public class Bonus_Manager : MonoBehaviour {
 				Destroy( current_Item.gameObject );
 			}
 			current_Item = null;
+			CancelInvoke("UseBonus");
 		}
+		CancelInvoke("UsePlasm");
+		StopAllCoroutines();
 
 		foreach( Transform child in transform ) 
 		{

@@ -454,7 +454,7 @@ public class Game_Manager : MonoBehaviour
                 if (i != 3)
                 {
                     _free_index.RemoveAt(p);
-                    j = Random.Range(0, _free_index.Count);
+                    j = _columns.IndexOf(_free_index[Random.Range(0, _free_index.Count)]);
                     one_true = false;
                 }
             }
@@ -805,8 +805,8 @@ public class Game_Manager : MonoBehaviour
 
         game_ready = true;
         speed = lastSpeed;
-        Generate_Wave();
         Reset_Matchers();
+        Generate_Wave();
 
         // Increment number it was played
         Increment_PlayCount();
@@ -862,6 +862,9 @@ public class Game_Manager : MonoBehaviour
         Bonus_Manager.instance.Hide_Bonus(false);
 
         game_ready = false;
+        // A row matched just before must not end its input block or bring the next row.
+        StopCoroutine("wait");
+        CancelInvoke("Generate_Wave");
 
         // Saved so that _Continue resumes at this speed instead of speedInit.
         lastSpeed = speed;

@@ -91,12 +91,13 @@ public class Menu : MonoBehaviour
         {
             if(Input.GetMouseButton(0))
             {
-                // While held, the button under the finger is darkened; moving off any button
-                // restores only the last darkened one.
+                // While held, the button under the finger is darkened; moving off it, or onto
+                // another button, restores it.
                 Collider2D col_0 = Physics2D.OverlapPoint(new Vector2(pos.x, pos.y), lm_inter);
                 if(col_0 != null)
                 {
                     SpriteRenderer rend = col_0.GetComponent<SpriteRenderer>();
+                    if(current_col_hover != null && current_col_hover != rend) current_col_hover.color = new Color(1, 1, 1, 1);
                     current_col_hover = rend;
                     rend.color = new Color(0.7f, 0.7f, 0.7f, 1);
                 }

@@ -19,9 +19,9 @@ public class speed_booster_trigger : MonoBehaviour {
 		// Only elements whose centre is above the lane when they touch it are boosted.
 		if ( col.transform.position.y > transform.position.y && col.gameObject.layer == 10 ) {
 			Elemental elem = col.GetComponent<Elemental>();
-			// Speed is set to 1 first, so the branches below always produce 2 whatever the element
-			// had before.
-			elem.move_speed = 1;
+			// An element riding with the mover starts from 1; one already moving on its own keeps its
+			// speed. The branches below double it downwards.
+			if (!elem.move) elem.move_speed = 1;
 
 			if (elem.move_speed < 0)
 			{

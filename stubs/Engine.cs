@@ -196,15 +196,21 @@ namespace UnityEngine
             return Start_Routine(owner, routine, name);
         }
 
+        // A null name stops all of the owner's coroutines.
         internal static void Stop_Routine(MonoBehaviour owner, string name)
         {
             foreach (var c in routines)
-                if (c.owner == (object)owner && c.name == name) c.done = true;
+                if (c.owner == (object)owner && (name == null || c.name == name)) c.done = true;
         }
 
         internal static void Invoke(MonoBehaviour owner, string name, float delay)
         {
             invokes.Add((owner, name, Time.time + delay));
+        }
+
+        internal static void Cancel_Invoke(MonoBehaviour owner, string name)
+        {
+            invokes.RemoveAll(i => i.owner == (object)owner && i.method == name);
         }
 
         // ---------------------------------------------------------------- Destroy
@@ -507,7 +513,9 @@ namespace UnityEngine
         public Coroutine StartCoroutine(string methodName) { return Engine.Start_Routine(this, methodName, null, false); }
         public Coroutine StartCoroutine(string methodName, object value) { return Engine.Start_Routine(this, methodName, value, true); }
         public void StopCoroutine(string methodName) { Engine.Stop_Routine(this, methodName); }
+        public void StopAllCoroutines() { Engine.Stop_Routine(this, null); }
         public void Invoke(string methodName, float time) { Engine.Invoke(this, methodName, time); }
+        public void CancelInvoke(string methodName) { Engine.Cancel_Invoke(this, methodName); }
     }
 
     public sealed class Coroutine

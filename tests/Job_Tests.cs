@@ -92,6 +92,10 @@ public class Job_Tests
         Play.Rows(150, () => modes.Add((int)mode.GetValue(gm)));
         Assert.Equal(15, modes.Count);
         Assert.True(Game_Manager.speed > 3);
+        // The play ends just after a caught row, when a turned element is pushed back up onto another
+        // catcher; the row that was due must not come behind the game-over panel.
+        Assert.True(menu.game_over[0].activeSelf);
+        Assert.False(Game_Manager.game_ready);
     }
 
     [Fact]
@@ -133,7 +137,7 @@ public class Job_Tests
     [Fact]
     public void Continue_keeps_score_and_speed()
     {
-        Play.Start();
+        Play.Start(8);
         Play.Level_1();
         Play.Solve();
         Game_Over();
@@ -141,6 +145,9 @@ public class Job_Tests
         Play.Tap("close_ads");
         Play.Tap("continue");
         Assert.True(Game_Manager.game_ready);
+        // The new row's last element already stands over its catcher, so that column is locked.
+        for (int c = 0; c < 4; c++) Assert.Equal(Play.Catcher(c).entity == Game_Manager.mover.elem_s[c].entity, gm.swapers[c].IsLocked());
+        Assert.True(gm.swapers[3].IsLocked());
         Assert.Equal("4", gm.score_text.text);
         Assert.Equal(speed, Game_Manager.speed, 2);
         Play.Row_Falls();

@@ -220,7 +220,7 @@ public class Rule_Tests
     [Fact]
     public void Every_generated_row_holds_each_kind_once_whatever_the_redraw()
     {
-        Play.Start(9);
+        Play.Start();
         Play.Level_1();
         int first_on_its_catcher = 0;
         for (int n = 0; n < 300; n++)
@@ -231,8 +231,8 @@ public class Rule_Tests
             for (int i = 0; i < 4; i++) Assert.Equal(i, row[i].column_index);
             if (row[0].entity == Play.Catcher(0).entity) first_on_its_catcher++;
         }
-        // Without the redraw the first column would match its catcher one wave in four; with it, at most one in twelve.
-        Assert.InRange(first_on_its_catcher, 0, 300 / 6);
+        // Without the redraw the first column would match its catcher one wave in four; the redraw takes another column.
+        Assert.Equal(0, first_on_its_catcher);
         Assert.Empty(Engine.errors);
     }
 
@@ -324,13 +324,18 @@ public class Rule_Tests
         UnityEngine.Object.Instantiate(lane, new Vector3(Scene.columns[1], 0, 0), Quaternion.identity);
         // This one switches on when the element is already below its middle.
         UnityEngine.Object.Instantiate(lane, row[2].transform.position + new Vector3(0, -0.5f, 0), Quaternion.identity);
+        // An element already moving on its own has its own speed doubled.
+        UnityEngine.Object.Instantiate(lane, new Vector3(Scene.columns[3], 0, 0), Quaternion.identity);
+        row[3].move = true;
+        row[3].move_speed = 0.5f;
         Player.Wait(3);
         Assert.True(row[1].move);
         Assert.Equal(2, row[1].move_speed);
+        Assert.Equal(1, row[3].move_speed);
         Assert.True(row[1].transform.position.y < row[0].transform.position.y);
-        Assert.All(row.Where(e => e != row[1]), e => Assert.False(e.move));
+        Assert.False(row[0].move || row[2].move);
         Player.Wait(11);
-        Assert.Equal(2, UnityEngine.Object.FindObjectsOfType<speed_booster_trigger>().Length);
+        Assert.Equal(3, UnityEngine.Object.FindObjectsOfType<speed_booster_trigger>().Length);
         Player.Wait(4);
         Assert.Empty(UnityEngine.Object.FindObjectsOfType<speed_booster_trigger>());
         Assert.Empty(Engine.errors);
