@@ -177,13 +177,13 @@ public class Bonus_Manager : MonoBehaviour {
 
 	IEnumerator IE_GenerateBonus(float t) {
 		yield return new WaitForSeconds ( t );
-		GameObject go = Instantiate (bonus_prefab) as GameObject;
+		GameObject go = Instantiate (bonus_prefab);
 		current_Item = go.GetComponent<Bonus_Item>();
 		Invoke("UseBonus", 1.5f);
 	}
 
 	void Generate_Plasm () {
-		GameObject go = Instantiate (plasm_prefab) as GameObject;
+		GameObject go = Instantiate (plasm_prefab);
 		go.transform.parent = transform;
 		go.name = "Bubble_Plasm";
 		current_col = go.GetComponent<Collider2D>();
@@ -209,13 +209,13 @@ public class Bonus_Manager : MonoBehaviour {
 		// positions are possible.
 		float[] x = new float[] {-2.78f, -0.93f, 0.93f, 2.79f};
 		float[] y = new float[] { 0f, 0.4f, 0.7f, 1.2f };
-		GameObject go = Instantiate (sprint_prefab, new Vector3(x[Random.Range(0,4)], y[Random.Range(0,4)], 0), Quaternion.identity ) as GameObject;
+		GameObject go = Instantiate (sprint_prefab, new Vector3(x[Random.Range(0,4)], y[Random.Range(0,4)], 0), Quaternion.identity );
 		go.transform.parent = transform;
 		readyObstacle = false;
 	}
 
 	void Generate_Teleport() {
-		GameObject go = Instantiate (teleport_prefab) as GameObject;
+		GameObject go = Instantiate (teleport_prefab);
 		go.transform.parent = transform;
 		readyObstacle = false;
 	}

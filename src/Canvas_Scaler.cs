@@ -14,7 +14,7 @@ public class Canvas_Scaler : MonoBehaviour
         _canvas_scaler = GetComponent<CanvasScaler>();
 
 		// Portrait height over width. For example, 1920 / 1080 = 1.777.
-		float ratio = (float)Screen.height / (float)Screen.width;
+		float ratio = (float)Screen.height / Screen.width;
 		Debug.Log(ratio);
 		// 1.312, 1.500, 1.592, 1.777
 

@@ -396,7 +396,7 @@ public class Game_Manager : MonoBehaviour
     }
     public void Generate_Wave()
     {
-        GameObject go_mover = (GameObject)Instantiate(mover_prefab, Vector3.zero, Quaternion.identity);
+        GameObject go_mover = Instantiate(mover_prefab, Vector3.zero, Quaternion.identity);
         mover = go_mover.GetComponent<Mover>();
         mover.transform.parent = mover_container;
 
@@ -405,7 +405,7 @@ public class Game_Manager : MonoBehaviour
         {
             for (int i = 0; i < 4; i++)
             {
-                pool_pref[i] = (GameObject)Instantiate(prefabs[i]);
+                pool_pref[i] = Instantiate(prefabs[i]);
             }
         }
 
@@ -916,8 +916,7 @@ public class Game_Manager : MonoBehaviour
     {
         // Takes the first child of the object with exactly this name; it throws if that object is
         // missing.
-        background = (Background_Base)
-            GameObject.Find("__*BackGround*__").transform.GetChild(0).GetComponent<Background_Base>();
+        background = GameObject.Find("__*BackGround*__").transform.GetChild(0).GetComponent<Background_Base>();
     }
     #endregion
 

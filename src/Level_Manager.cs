@@ -27,7 +27,7 @@ public class Level_Manager : MonoBehaviour
             old.parent = null;
             Destroy(old.gameObject);
         }
-        GameObject go = (GameObject)Instantiate(backgrounds[PlayerPrefs.GetInt("current_level")]);
+        GameObject go = Instantiate(backgrounds[PlayerPrefs.GetInt("current_level")]);
         go.transform.parent = holder;
     }
 

@@ -389,9 +389,9 @@ namespace UnityEngine
             return Engine.components.OfType<T>().Where(c => Engine.Alive((Component)(Object)c)).ToArray();
         }
 
-        public static Object Instantiate(Object original, Vector3 position, Quaternion rotation)
+        public static T Instantiate<T>(T original, Vector3 position, Quaternion rotation) where T : Object
         {
-            return Engine.Clone((GameObject)original, position);
+            return (T)(Object)Engine.Clone((GameObject)(Object)original, position);
         }
     }
 
