@@ -443,17 +443,16 @@ public class Game_Manager : MonoBehaviour
         mode = Level_Manager.instance.Mode_Order(this.wave);
         for (int i = 0; i < 4; i++)
         {
-            int p = Random.Range(0, _columns.Count);
-            j = p;
+            j = Random.Range(0, _columns.Count);
 
             // At most once per wave, a pick whose entity already equals the piece in column i is
             // redrawn; one_true then stays false. It is skipped at i == 3 because only one column
             // is left to choose from.
-            if(one_true && prefabs[_columns[p]].GetComponent<Elemental>().entity == _elements[i])
+            if(one_true && prefabs[_columns[j]].GetComponent<Elemental>().entity == _elements[i])
             {
                 if (i != 3)
                 {
-                    _free_index.RemoveAt(p);
+                    _free_index.RemoveAt(j);
                     j = _columns.IndexOf(_free_index[Random.Range(0, _free_index.Count)]);
                     one_true = false;
                 }
@@ -639,12 +638,10 @@ public class Game_Manager : MonoBehaviour
             _elements[first_index] = _elements[last_index];
             _elements[last_index] = _tempElement;
 
-            Transform _tempMatcher = null;
-
             swaper _swaper = swapers[first_index];
             swaper _swaper2 = swapers[last_index];
 
-            _tempMatcher = _swaper.transTargetMatcher;
+            Transform _tempMatcher = _swaper.transTargetMatcher;
             _swaper.transTargetMatcher = swapers[last_index].transTargetMatcher;
             _swaper2.transTargetMatcher = _tempMatcher;
             _swaper.Set_Color(m1.GetComponent<Matcher>().matcher_color);
@@ -947,13 +944,10 @@ public class Game_Manager : MonoBehaviour
     // This methos updates how many times user played game
     // used for ad reduction
     void Increment_PlayCount(){
-        int n = PlayerPrefs.GetInt ("playCount");
-        n += 1;
-        PlayerPrefs.SetInt ("playCount", n);
+        PlayerPrefs.SetInt ("playCount", PlayerPrefs.GetInt ("playCount") + 1);
     }
     public int Get_PlayCount(){
-        int n = PlayerPrefs.GetInt ("playCount");
-        return n;
+        return PlayerPrefs.GetInt ("playCount");
     }
         
     #region ReawrdCallBacks

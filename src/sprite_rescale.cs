@@ -10,8 +10,7 @@ public class sprite_rescale : MonoBehaviour
 
 	void ResizeSpriteToScreen(GameObject theSprite, Camera theCamera, int fitToScreenWidth, int fitToScreenHeight)
 	{       
-		SpriteRenderer mysprite;
-		mysprite = theSprite.GetComponent<SpriteRenderer>();
+		SpriteRenderer mysprite = theSprite.GetComponent<SpriteRenderer>();
 
 		// Reset first, so an axis passed 0 ends at scale 1.
 		theSprite.transform.localScale = new Vector3(1, 1, 1);
