@@ -67,7 +67,7 @@ public class Bonus_Manager : MonoBehaviour {
 				}
 			}
 
-			// plasm spwan
+			// plasm spawn
 			if ( timerPlasma >= timePlasmaMax ) 
 			{
 				// Whole number from 30 to 49 seconds.

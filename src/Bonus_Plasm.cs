@@ -14,7 +14,7 @@ public class Bonus_Plasm : MonoBehaviour , IUsable {
 	public Animation anim;
 
     Mover mov;
-    int r;
+    int elem_index;
 
     Vector3 v = Vector3.zero;
     public int increment_value = 1;
@@ -24,12 +24,12 @@ public class Bonus_Plasm : MonoBehaviour , IUsable {
         mov = Game_Manager.mover;
         // Retries until a visible element is found; if none of the four is visible this loop never
         // ends.
-        r = Random.Range(0,4);
-        while (!mov.elem_s[r].is_visible )
+        elem_index = Random.Range(0,4);
+        while (!mov.elem_s[elem_index].is_visible )
         {
-            r = Random.Range(0, 4);
+            elem_index = Random.Range(0, 4);
         }
-        v = new Vector3(mov.elem_s[r].transform.position.x, mov.elem_s[r].transform.position.y +0.5f, 0);
+        v = new Vector3(mov.elem_s[elem_index].transform.position.x, mov.elem_s[elem_index].transform.position.y +0.5f, 0);
         transform.position = v;
         // Unsubscribed in Use; Leave does not unsubscribe, so a later OnMoverDown can call Leave
         // again.
@@ -40,7 +40,7 @@ public class Bonus_Plasm : MonoBehaviour , IUsable {
     void Update() {
         if (mov != null)
         {
-            v = new Vector3(mov.elem_s[r].transform.position.x, mov.elem_s[r].transform.position.y + 0.5f, 0);
+            v = new Vector3(mov.elem_s[elem_index].transform.position.x, mov.elem_s[elem_index].transform.position.y + 0.5f, 0);
             transform.position = v;
         }
     }

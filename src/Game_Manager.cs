@@ -423,12 +423,12 @@ public class Game_Manager : MonoBehaviour
         _columns.Add(3);
 
         int j = 0;
-        bool one_true = true;
+        bool can_redraw = true;
 
-        // Int Range excludes its max, so wait_index is 0 or 1, zero_index is 2 or 3, and
-        // colored_bonus_chance is 6 to 11.
-        int wait_index = Random.Range(0, 2);
-        int zero_index = Random.Range(2, 4);
+        // Int Range excludes its max, so left_uncolor_index is 0 or 1, right_uncolor_index is 2 or
+        // 3, and colored_bonus_chance is 6 to 11.
+        int left_uncolor_index = Random.Range(0, 2);
+        int right_uncolor_index = Random.Range(2, 4);
         int colored_bonus_chance = Random.Range(6, 12);
 
         int void_number = Random.Range(0, 4);
@@ -446,15 +446,15 @@ public class Game_Manager : MonoBehaviour
             j = Random.Range(0, _columns.Count);
 
             // At most once per wave, a pick whose entity already equals the piece in column i is
-            // redrawn; one_true then stays false. It is skipped at i == 3 because only one column
+            // redrawn; can_redraw then stays false. It is skipped at i == 3 because only one column
             // is left to choose from.
-            if(one_true && prefabs[_columns[j]].GetComponent<Elemental>().entity == _elements[i])
+            if(can_redraw && prefabs[_columns[j]].GetComponent<Elemental>().entity == _elements[i])
             {
                 if (i != 3)
                 {
                     _free_index.RemoveAt(j);
                     j = _columns.IndexOf(_free_index[Random.Range(0, _free_index.Count)]);
-                    one_true = false;
+                    can_redraw = false;
                 }
             }
 
@@ -585,7 +585,7 @@ public class Game_Manager : MonoBehaviour
                     colored_bonus_chance == (mode + 1) ||
                     colored_bonus_chance == (mode + 2))
                 {
-                    if (i == wait_index || i == zero_index)
+                    if (i == left_uncolor_index || i == right_uncolor_index)
                     {
                         go.GetComponent<Elemental>().UnColoring();
                     }
@@ -595,7 +595,7 @@ public class Game_Manager : MonoBehaviour
             _columns.RemoveAt(j);
 
             // _free_index only shrinks in step with _columns until the one reroll has happened.
-            if (one_true)
+            if (can_redraw)
                 _free_index.RemoveAt(j);
         }
 
@@ -941,7 +941,7 @@ public class Game_Manager : MonoBehaviour
         game_ready = true;
     }
 
-    // This methos updates how many times user played game
+    // This method updates how many times user played game
     // used for ad reduction
     void Increment_PlayCount(){
         PlayerPrefs.SetInt ("playCount", PlayerPrefs.GetInt ("playCount") + 1);
@@ -950,7 +950,7 @@ public class Game_Manager : MonoBehaviour
         return PlayerPrefs.GetInt ("playCount");
     }
         
-    #region ReawrdCallBacks
+    #region RewardCallBacks
 
     /// <summary>
     /// Grants 50 plasma, then flashes the glow in over 0.2 s and out over 0.4 s.
