@@ -3,7 +3,7 @@ using System.Linq;
 using UnityEngine;
 using Xunit;
 
-/// <summary>One short test a job (../shared/GUIDE.md), played through the example's scene.</summary>
+/// <summary>One short test for each thing the game does, played through the example's scene.</summary>
 public class Job_Tests
 {
     static Menu menu { get { return Menu.instance; } }

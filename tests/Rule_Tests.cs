@@ -5,7 +5,7 @@ using System.Reflection;
 using UnityEngine;
 using Xunit;
 
-/// <summary>The rules the jobs rest on, played through the example's scene.</summary>
+/// <summary>The rules the game rests on, played through the example's scene.</summary>
 public class Rule_Tests
 {
     const BindingFlags Own = BindingFlags.Instance | BindingFlags.NonPublic;
