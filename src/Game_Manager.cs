@@ -488,10 +488,10 @@ public class Game_Manager : MonoBehaviour
                     break;
                 case 4: 
                     mover.speedAdditional = 0.8f;
-                    mover.elem_s[i].GetComponent<Elemental>().Scaling();
+                    mover.elem_s[i].Scaling();
                     break;
                 case 5: 
-                    mover.elem_s[i].GetComponent<Elemental>().UnColoring();
+                    mover.elem_s[i].UnColoring();
                     break;
                 case 6: 
                     go.transform.localPosition +=
@@ -545,7 +545,7 @@ public class Game_Manager : MonoBehaviour
 
                         if (i != void_number)
                         {
-                            go.GetComponent<Elemental>().Invisible();
+                            _elemental.Invisible();
                             go.tag = "empty";
                         }
                     }
@@ -557,7 +557,7 @@ public class Game_Manager : MonoBehaviour
 
                         if (i == void_number || i == void_number_2)
                         {
-                            go.GetComponent<Elemental>().Invisible();
+                            _elemental.Invisible();
                             go.tag = "empty";
                         }
                     }
@@ -569,7 +569,7 @@ public class Game_Manager : MonoBehaviour
 
                         if (i == void_number)
                         {
-                            go.GetComponent<Elemental>().Invisible();
+                            _elemental.Invisible();
                             go.tag = "empty";
                         }
                     }
@@ -587,7 +587,7 @@ public class Game_Manager : MonoBehaviour
                 {
                     if (i == left_uncolor_index || i == right_uncolor_index)
                     {
-                        go.GetComponent<Elemental>().UnColoring();
+                        _elemental.UnColoring();
                     }
                 }
             }
@@ -897,7 +897,7 @@ public class Game_Manager : MonoBehaviour
         }
 
         // Menu Show
-        Menu.instance.hidden[4].gameObject.SetActive(false);
+        Menu.instance.hidden[4].SetActive(false);
         StartCoroutine(Menu.instance.Show_Game_Over(1f));
 
         // Report your score to the server.

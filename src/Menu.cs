@@ -304,9 +304,9 @@ public class Menu : MonoBehaviour
     {
         // menu[2] and menu[3] bob in opposite phase between y 1.8 and 2.2 over 2 s each half; the
         // tweens only start while the menu takes input, but the loop keeps running.
-        if(_active) {iTween.MoveTo(menu[2].gameObject, iTween.Hash("y", 2.2f, "islocal", true, "time", 2f, "easetype", iTween.EaseType.easeInOutSine)); iTween.MoveTo(menu[3].gameObject, iTween.Hash("y", 1.8f, "islocal", true, "time", 2f, "easetype", iTween.EaseType.easeInOutSine));}
+        if(_active) {iTween.MoveTo(menu[2], iTween.Hash("y", 2.2f, "islocal", true, "time", 2f, "easetype", iTween.EaseType.easeInOutSine)); iTween.MoveTo(menu[3], iTween.Hash("y", 1.8f, "islocal", true, "time", 2f, "easetype", iTween.EaseType.easeInOutSine));}
         yield return new WaitForSeconds(2f);
-        if(_active) {iTween.MoveTo(menu[3].gameObject, iTween.Hash("y", 2.2f, "islocal", true, "time", 2f, "easetype", iTween.EaseType.easeInOutSine)); iTween.MoveTo(menu[2].gameObject, iTween.Hash("y", 1.8f, "islocal", true, "time", 2f, "easetype", iTween.EaseType.easeInOutSine));}
+        if(_active) {iTween.MoveTo(menu[3], iTween.Hash("y", 2.2f, "islocal", true, "time", 2f, "easetype", iTween.EaseType.easeInOutSine)); iTween.MoveTo(menu[2], iTween.Hash("y", 1.8f, "islocal", true, "time", 2f, "easetype", iTween.EaseType.easeInOutSine));}
         yield return new WaitForSeconds(2f);
         // Restarts itself by name so Show_MENU can stop the loop with StopCoroutine("Floating");
         // starting it by reference would make that stop miss it.
@@ -343,15 +343,15 @@ public class Menu : MonoBehaviour
         // here.
         hidden[1].transform.position = new Vector3(9f, 0, 0);
         hidden[3].transform.localPosition = new Vector3(0, -18f, 0);
-        iTween.MoveTo(hidden[1].gameObject, iTween.Hash("x", 0, "time", 0.7f, "easetype", iTween.EaseType.easeOutCubic));
-        iTween.MoveTo(hidden[3].gameObject, iTween.Hash("y", 1.9f, "time", 0.7f, "easetype", iTween.EaseType.easeOutCubic));
+        iTween.MoveTo(hidden[1], iTween.Hash("x", 0, "time", 0.7f, "easetype", iTween.EaseType.easeOutCubic));
+        iTween.MoveTo(hidden[3], iTween.Hash("y", 1.9f, "time", 0.7f, "easetype", iTween.EaseType.easeOutCubic));
 
         el_a_m.localPosition = new Vector3(-0.92f, -12, 0);
         el_b_m.localPosition = new Vector3(0.92f, -12, 0);
 
         yield return new WaitForSeconds(0.5f);
-        iTween.MoveTo(menu[2].gameObject, iTween.Hash("y", -5.5f, "islocal", true, "time", 0.3f, "easetype", iTween.EaseType.linear));
-        iTween.MoveTo(menu[3].gameObject, iTween.Hash("y", -5.5f, "islocal", true, "time", 0.3f, "easetype", iTween.EaseType.linear));
+        iTween.MoveTo(menu[2], iTween.Hash("y", -5.5f, "islocal", true, "time", 0.3f, "easetype", iTween.EaseType.linear));
+        iTween.MoveTo(menu[3], iTween.Hash("y", -5.5f, "islocal", true, "time", 0.3f, "easetype", iTween.EaseType.linear));
         yield return new WaitForSeconds(0.1f);
         Audio_Manager.instance._Play(5, 1, 0.5f);
 
@@ -393,10 +393,10 @@ public class Menu : MonoBehaviour
         Game_Manager.instance.background.Move(true);
         iTween.MoveTo(Levels.gameObject, iTween.Hash("y", 1900f, "islocal", true, "time", 0.5f, "easetype", iTween.EaseType.easeOutCubic));
         menu[4].SetActive(false);
-        menu[2].gameObject.SetActive(true);
-        menu[3].gameObject.SetActive(true);
-        iTween.Stop(menu[2].gameObject);
-        iTween.Stop(menu[3].gameObject);
+        menu[2].SetActive(true);
+        menu[3].SetActive(true);
+        iTween.Stop(menu[2]);
+        iTween.Stop(menu[3]);
         menu[2].transform.localPosition = new Vector3(-0.92f, 2.0f, 0);
         menu[3].transform.localPosition = new Vector3(0.92f, 2.0f, 0);
         swap.Play();
@@ -473,8 +473,8 @@ public class Menu : MonoBehaviour
         Sound(false);
         Vibro(false);
 
-        el_a_m.transform.localPosition = new Vector3(-0.92f, -5.89f, 0);
-        el_b_m.transform.localPosition = new Vector3(0.92f, -5.89f, 0);
+        el_a_m.localPosition = new Vector3(-0.92f, -5.89f, 0);
+        el_b_m.localPosition = new Vector3(0.92f, -5.89f, 0);
 
         // Stopped by name before restarting so repeated Show_MENU calls do not stack several
         // Floating loops; StopCoroutine by string only stops coroutines that were started by

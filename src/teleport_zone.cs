@@ -78,8 +78,8 @@ public class teleport_zone : MonoBehaviour {
 			}
 
 			if (elem.trail != null) {				
-				elem.trail.GetComponent<Renderer>().sortingLayerName = "l1";
-                elem.trail.GetComponent<Renderer>().sortingOrder = -1;
+				elem.trail.sortingLayerName = "l1";
+                elem.trail.sortingOrder = -1;
 			}
             
         }
