@@ -220,7 +220,7 @@ public class Elemental : MonoBehaviour {
     public void Scaling()
     {
         // Grows from zero to the saved scale over 6 s; the z scale also becomes init_scale.
-        transform.localScale = new Vector3(0,0,0);
+        transform.localScale = Vector3.zero;
 		iTween.ScaleTo(gameObject, iTween.Hash(
 			"scale", new Vector3(init_scale, init_scale, init_scale),
 			"islocal",true,
@@ -295,7 +295,7 @@ public class Elemental : MonoBehaviour {
 
     void Reset_Colors()
     {
-        if (!is_mesh) sp_rend.color = new Color(1, 1, 1, 1);
+        if (!is_mesh) sp_rend.color = Color.white;
         if ((is_mesh) && (current_skel != null))
         {
             current_skel.skeleton.R = 1f;

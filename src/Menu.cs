@@ -97,12 +97,12 @@ public class Menu : MonoBehaviour
                 if(col_0 != null)
                 {
                     SpriteRenderer rend = col_0.GetComponent<SpriteRenderer>();
-                    if(current_col_hover != null && current_col_hover != rend) current_col_hover.color = new Color(1, 1, 1, 1);
+                    if(current_col_hover != null && current_col_hover != rend) current_col_hover.color = Color.white;
                     current_col_hover = rend;
                     rend.color = new Color(0.7f, 0.7f, 0.7f, 1);
                 }
                 else if(current_col_hover != null)
-                        current_col_hover.color = new Color(1, 1, 1, 1);
+                        current_col_hover.color = Color.white;
             }
         }
 
@@ -176,7 +176,7 @@ public class Menu : MonoBehaviour
                     }
 
                     // HOVER CHECK
-                    if(current_col_hover != null) current_col_hover.color = new Color(1, 1, 1, 1);
+                    if(current_col_hover != null) current_col_hover.color = Color.white;
                 }
             }
         }
@@ -209,8 +209,8 @@ public class Menu : MonoBehaviour
         // Shows the menu 0.1 s before the level panel has finished leaving so the two moves
         // overlap.
         yield return new WaitForSeconds(time_back - 0.1f);
-        menu[2].GetComponent<SpriteRenderer>().color = new Color(1, 1, 1, 1);
-        menu[3].GetComponent<SpriteRenderer>().color = new Color(1, 1, 1, 1);
+        menu[2].GetComponent<SpriteRenderer>().color = Color.white;
+        menu[3].GetComponent<SpriteRenderer>().color = Color.white;
         Show_MENU(time_menu_show);
     }
 
@@ -497,14 +497,14 @@ public class Menu : MonoBehaviour
         game_start_index ++;
 
         _alpha = 1.0f;
-        Header.color = new Color(1, 1, 1, 1);
+        Header.color = Color.white;
         Level_Header.color = new Color(1, 1, 1, 0);
-        for(int a = 0; a < buttons.Length; a++) buttons[a].GetComponent<SpriteRenderer>().color = new Color(1, 1, 1, 1);
+        for(int a = 0; a < buttons.Length; a++) buttons[a].GetComponent<SpriteRenderer>().color = Color.white;
 
         // Restores wind settings that game-over or gameplay may have changed.
         wind.emissionRate = 10f;
         wind.GetComponent<AudioSource>().volume = 1;
-        wind.startColor = new Color(1, 1, 1, 1);
+        wind.startColor = Color.white;
         wind.enableEmission = true;
         if(Effect_Manager.instance.isRainPlaying()) Effect_Manager.instance.DoRainStop();
 

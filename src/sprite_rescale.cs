@@ -13,7 +13,7 @@ public class sprite_rescale : MonoBehaviour
 		SpriteRenderer mysprite = theSprite.GetComponent<SpriteRenderer>();
 
 		// Reset first, so an axis passed 0 ends at scale 1.
-		theSprite.transform.localScale = new Vector3(1, 1, 1);
+		theSprite.transform.localScale = Vector3.one;
 		float width = mysprite.sprite.bounds.size.x;
 		float height = mysprite.sprite.bounds.size.y;
 
