@@ -395,7 +395,7 @@ public static class Scene
         return m;
     }
 
-    // The row: four slots 5 units below the mover, which starts at y 9, so that a row matched at once
+    // The row: four slots 7 units below the mover, which starts at y 9, so that a row matched at once
     // still reaches the raised catchers before the mover lets go of it.
     static GameObject Mover(Transform prefabs)
     {
@@ -403,7 +403,7 @@ public static class Scene
         Audio(go);
         var mover = go.AddComponent<Mover>();
         mover.pos_s = new Transform[4];
-        for (int i = 0; i < 4; i++) mover.pos_s[i] = Obj("slot_" + i, go.transform, columns[i], -5).transform;
+        for (int i = 0; i < 4; i++) mover.pos_s[i] = Obj("slot_" + i, go.transform, columns[i], -7).transform;
         mover.Cont_a = Obj("Cont_a", go.transform).transform;
         mover.Cont_b = Obj("Cont_b", go.transform).transform;
         return go;

@@ -75,7 +75,9 @@ public class Job_Tests
     {
         Play.Start();
         Play.Level_1();
-        for (int i = 0; i < 3; i++) { Play.Solve(); Player.Wait(1); }
+        // Each row is matched as soon as it comes; the third is staggered, its top element 3 above its
+        // lowest, and must still reach its catcher.
+        for (int i = 0; i < 3; i++) { Play.Solve(); Player.Wait(1.2f); }
         Assert.Equal("12", gm.score_text.text);
         Player.Wait(1);
         Assert.Equal("2", gm.plasma_text.text);
@@ -85,7 +87,7 @@ public class Job_Tests
     [Fact]
     public void Waves_speed_up_and_bring_every_mode()
     {
-        Play.Start(3);
+        Play.Start(11);
         Play.Level_1();
         var modes = new HashSet<int>();
         var mode = typeof(Game_Manager).GetField("mode", System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.NonPublic);

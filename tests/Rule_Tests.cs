@@ -321,11 +321,11 @@ public class Rule_Tests
         Play.Level_1();
         row = Game_Manager.mover.elem_s;
         var lane = Bonus_Manager.instance.sprint_prefab;
-        UnityEngine.Object.Instantiate(lane, new Vector3(Scene.columns[1], 0, 0), Quaternion.identity);
+        UnityEngine.Object.Instantiate(lane, new Vector3(Scene.columns[1], -2, 0), Quaternion.identity);
         // This one switches on when the element is already below its middle.
         UnityEngine.Object.Instantiate(lane, row[2].transform.position + new Vector3(0, -0.5f, 0), Quaternion.identity);
         // An element already moving on its own has its own speed doubled.
-        UnityEngine.Object.Instantiate(lane, new Vector3(Scene.columns[3], 0, 0), Quaternion.identity);
+        UnityEngine.Object.Instantiate(lane, new Vector3(Scene.columns[3], -2, 0), Quaternion.identity);
         row[3].move = true;
         row[3].move_speed = 0.5f;
         Player.Wait(3);
